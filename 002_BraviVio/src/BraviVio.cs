@@ -98,6 +98,14 @@ namespace BraviVio
 			GC.SuppressFinalize(this);
 		}
 		#endregion
+
+		/// <summary>
+		/// The folders just under the store's top.
+		/// </summary>
+		public unsafe MAPIFolder[] GetFolders()
+		{
+			return MAPIFolder.FromHierarchyTable(NativeMethods.GetHierarchyTable(pEntryId), this, null);
+		}
 	}
 	#endregion
 
@@ -323,6 +331,49 @@ namespace BraviVio
 			// The whole list is dropped after disposing, so a later call sees null and disposes
 			// nothing again.
 			_storesList = null;
+		}
+
+		/// <summary>
+		/// Logs on to the default profile and opens all its stores.
+		/// </summary>
+		public unsafe void Logon()
+		{
+			_storesList = new ArrayList();
+			foreach (object[] row in NativeMethods.GetStoresTable())
+			{
+				AddStore((_SBinary*)(IntPtr)row[0], (string)row[1]);
+			}
+		}
+
+		/// <summary>
+		/// The opened stores; none before Logon or after ReleaseStores.
+		/// </summary>
+		public MessageStore[] GetStores()
+		{
+			return _storesList == null ? new MessageStore[0] : (MessageStore[])_storesList.ToArray(typeof(MessageStore));
+		}
+
+		/// <summary>
+		/// Opens the session's address book.
+		/// </summary>
+		public AddressBook OpenAddressBook()
+		{
+			AddressBook addressBook = new AddressBook();
+			addressBook.AddressBookName = "Address Book";
+			addressBook.OwnerSession = this;
+			return addressBook;
+		}
+
+		/// <summary>
+		/// Keeps an opened store, which takes over the entry ID.
+		/// </summary>
+		internal unsafe void AddStore(_SBinary* entryId, string storeName)
+		{
+			MessageStore store = new MessageStore();
+			store.pEntryId = entryId;
+			store.StoreName = storeName;
+			store.OwnerSession = this;
+			_storesList.Add(store);
 		}
 	}
 	#endregion
