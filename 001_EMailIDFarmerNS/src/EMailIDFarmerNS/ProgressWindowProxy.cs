@@ -96,7 +96,7 @@ namespace EMailIDFarmerNS
 		/// Must run on the thread that owns the window: Dispatcher.Run blocks here until
 		/// CloseWindow exits all frames, then the event is reset for a later show.
 		/// </summary>
-		private void ShowProgressWindow()
+		internal void ShowProgressWindow()
 		{
 			// Without a cancel target the button is hidden, not just disabled, so the user is
 			// never offered a cancel that does nothing.
