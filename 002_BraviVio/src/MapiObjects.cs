@@ -115,20 +115,16 @@ namespace BraviVio
 				containers[i].thisEntryIDP = (_SBinary*)(IntPtr)rows[i][0];
 				containers[i].Name = (string)rows[i][1];
 				containers[i].ContentCount = (uint)rows[i][2];
-				containers[i].thisOwnerAdrBookP = thisAdrBookP;
 			}
 			return containers;
 		}
 
 		/// <summary>
-		/// The address book holds no entry ID; it only drops its pointers.
+		/// The address book holds no entry ID of its own; it is only marked invalid.
 		/// </summary>
-		private unsafe void FreeAddressBookObject()
+		private void FreeAddressBookObject()
 		{
 			thisInvalid = true;
-			thisRootContainerP = null;
-			thisAdrBookP = null;
-			thisMAPISessionP = null;
 		}
 	}
 	#endregion

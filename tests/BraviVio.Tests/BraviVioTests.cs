@@ -115,7 +115,7 @@ namespace BraviVio.Tests
 				("Inbox/b.eml", Mail("no address", "nothing")),
 				("Sent/c.eml", Mail("ANN@example.com", "cc carl@example.net."))));
 			var recorder = new Recorder();
-			List<IExportItem> items = session.GetStores()[0].GetFolders().Select(f => (IExportItem)new FolderItem(f)).ToList();
+			List<IExportItem> items = FolderItems(session);
 
 			new Exporter(recorder, recorder, recorder).Export(items);
 
@@ -149,7 +149,7 @@ namespace BraviVio.Tests
 				("A/a.eml", Mail("a@example.com", "")),
 				("B/b.eml", Mail("b@example.com", "")),
 				("C/c.eml", Mail("c@example.com", ""))));
-			List<IExportItem> items = session.GetStores()[0].GetFolders().Select(f => (IExportItem)new FolderItem(f)).ToList();
+			List<IExportItem> items = FolderItems(session);
 			var recorder = new Recorder();
 			var exporter = new Exporter(recorder, recorder, recorder);
 			recorder.OnCompleted = exporter.Cancel;
@@ -166,6 +166,11 @@ namespace BraviVio.Tests
 			exporter.Export(items);
 			Assert.Equal(3, recorder.Statuses.Count(s => s == ExportStatus.Completed));
 			Assert.Equal("Completed", recorder.Message);
+		}
+
+		private static List<IExportItem> FolderItems(PSTSession session)
+		{
+			return session.GetStores()[0].GetFolders().Select(f => (IExportItem)new FolderItem(f)).ToList();
 		}
 
 		private class FolderItem : IExportItemMAPIFolder
