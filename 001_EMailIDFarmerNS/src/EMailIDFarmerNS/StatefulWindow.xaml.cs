@@ -47,7 +47,7 @@ namespace EMailIDFarmerNS {
         public bool CanShow() {
             bool canShow = true;
             if (_preferences._statefulWindowDictionary.ContainsKey(_dialogId)) {
-                canShow = _preferences._statefulWindowDictionary[_dialogId];
+                canShow = !_preferences._statefulWindowDictionary[_dialogId];
             }
             return canShow;
         }

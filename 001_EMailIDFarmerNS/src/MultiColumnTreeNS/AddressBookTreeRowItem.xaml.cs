@@ -204,8 +204,8 @@ namespace MultiColumnTreeNS
 
 		public void BringIntoView()
 		{
-			// Rows are 24 pixels high, so Index 5 scrolls to offset 120.
-			_container._scrollViwer.ScrollToVerticalOffset(24 * Index);
+			// The row's place in the panel counts only the rows above it that are shown.
+			_container._scrollViwer.ScrollToVerticalOffset(TranslatePoint(new Point(0, 0), _container.RootPanel).Y);
 		}
 
 		private void _header_GotFocus(object sender, RoutedEventArgs e)

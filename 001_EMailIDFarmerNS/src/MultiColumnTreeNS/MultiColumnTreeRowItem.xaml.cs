@@ -55,9 +55,9 @@ namespace MultiColumnTreeNS
             }
             set
             {
-                // A disabled row ignores selection writes, so recursive ticking from a parent
-                // skips empty or hidden rows.
-                if (this.IsEnabled == true)
+                // A disabled row ignores ticks, so recursive ticking from a parent skips empty
+                // rows; an untick always applies, so a hidden empty row can be cleared.
+                if (this.IsEnabled == true || value == false)
                 {
                     this._checkBox.IsChecked = value;
                 }
@@ -112,7 +112,7 @@ namespace MultiColumnTreeNS
             {
                 _emptyRow = value;
 
-                // An empty row is disabled, which also makes IsSelected writes on it ignored.
+                // An empty row is disabled, which also makes ticks on it ignored.
                 this.IsEnabled = !_emptyRow;
             }
         }
@@ -282,8 +282,8 @@ namespace MultiColumnTreeNS
         }
         public void BringIntoView()
         {
-            // Rows are a fixed 24 high, so Index 10 scrolls to offset 240.
-            this._container._scrollViwer.ScrollToVerticalOffset(24 * (this.Index));
+            // The row's place in the panel counts only the rows above it that are shown.
+            this._container._scrollViwer.ScrollToVerticalOffset(this.TranslatePoint(new Point(0, 0), this._container.RootPanel).Y);
         }
         #endregion
         private void _header_GotFocus(object sender, RoutedEventArgs e)

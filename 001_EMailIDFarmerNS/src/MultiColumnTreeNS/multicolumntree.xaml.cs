@@ -45,11 +45,11 @@ namespace MultiColumnTreeNS
                 }
             }
 
-            // A Reset event carries neither new nor old items; ownership is then cleared for
-            // whatever the collection still holds.
+            // A Reset event carries neither new nor old items and comes once the collection is
+            // empty; ownership is then cleared for the rows the panel still holds.
             if (e.OldItems == null && e.NewItems == null)
             {
-                foreach (ITreeRowItem itm in _childRowCollection)
+                foreach (ITreeRowItem itm in _rootContainer.Children)
                 {
                     ClearMyOwnerShip(itm);
                 }
@@ -163,7 +163,11 @@ namespace MultiColumnTreeNS
         {
             foreach (ITreeRowItem row in _rootContainer.Children)
             {
-                if (row.EmptyRow)
+                // An empty row stays collapsed while a row above it is closed.
+                ITreeRowItem parent = row.ParentRowItem;
+                while (parent != null && parent.IsOpened)
+                    parent = parent.ParentRowItem;
+                if (row.EmptyRow && parent == null)
                 {
                     (row as UIElement).Visibility = Visibility.Visible;
                 }
