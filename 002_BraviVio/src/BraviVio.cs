@@ -7,8 +7,8 @@ namespace BraviVio
 {
 	#region MessageStore
 	/// <summary>
-	/// Wraps a native store interface and its entry ID. Dispose frees only the entry ID through
-	/// NativeMethods.FreeEntryId.
+	/// Wraps a native store interface and its entry ID. Dispose releases the interface and frees
+	/// the entry ID through NativeMethods.FreeEntryId.
 	/// </summary>
 	public class MessageStore : IDisposable
 	{
@@ -63,8 +63,13 @@ namespace BraviVio
 		{
             unsafe
             {
-                // The null check and the reset to null mean that a second Dispose frees the entry
-                // ID only once.
+                // The null checks and the resets to null mean that a second Dispose releases the
+                // store and frees the entry ID only once.
+                if (pIMessageStore != null)
+                {
+                    Marshal.Release((IntPtr)pIMessageStore);
+                    pIMessageStore = null;
+                }
                 if (pEntryId != null)
                 {
                     NativeMethods.FreeEntryId(pEntryId);
@@ -255,10 +260,10 @@ namespace BraviVio
 		/// </summary>
 		public static void Uninitialize() 
 		{
-			// OLE is shut down before MAPI; both calls run every time, whether or not Initialize
-			// succeeded.
-			NativeMethods.OleUninitialize();
+			// MAPI is shut down before OLE, since MAPI still holds COM objects; both calls run
+			// every time, whether or not Initialize succeeded.
 			NativeMethods.MAPIUninitialize();
+			NativeMethods.OleUninitialize();
 		}
 
 		/// <summary>
