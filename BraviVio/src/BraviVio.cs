@@ -498,11 +498,11 @@ namespace BraviVio
 		/// <summary>
 		/// Constructor.
 		/// </summary>
-        internal unsafe MailUser(IMailUser* pMessage, _SBinary* pEntryId)
+        internal unsafe MailUser(IMailUser* pMailUser, _SBinary* pEntryId)
 		{
 			// Both pointers are kept as passed, not copied, so they must stay valid for as long as
 			// this object lives.
-			_pIMailUser = pMessage;
+			_pIMailUser = pMailUser;
 			_pEntryId = pEntryId;
 		}
 		/// <summary>

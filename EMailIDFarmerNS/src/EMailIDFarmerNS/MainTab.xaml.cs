@@ -33,7 +33,7 @@ namespace EMailIDFarmerNS
         private UIElement _outlookTabItem;
         private UIElement _PSTTabItem;
 
-        public UIElement OutloolTabItem
+        public UIElement OutlookTabItem
         {
             get
             {
@@ -70,10 +70,10 @@ namespace EMailIDFarmerNS
             {
                 // The view may be assigned after the radio is checked, so the null check skips
                 // showing it until then.
-                if (OutloolTabItem != null)
+                if (OutlookTabItem != null)
                 {
-                    OutloolTabItem.Visibility = Visibility.Visible;
-                    (OutloolTabItem as IFolderView).LoadView();
+                    OutlookTabItem.Visibility = Visibility.Visible;
+                    (OutlookTabItem as IFolderView).LoadView();
                 }
             }
             else if (sender == _fromPSTRadio)
@@ -91,8 +91,8 @@ namespace EMailIDFarmerNS
             if (sender == _outlookRadio)
             {
                 // Hidden rather than Collapsed, so the deselected view keeps its layout space.
-                if (OutloolTabItem != null)
-                    OutloolTabItem.Visibility = Visibility.Hidden;
+                if (OutlookTabItem != null)
+                    OutlookTabItem.Visibility = Visibility.Hidden;
             }
             else if (sender == _fromPSTRadio)
             {

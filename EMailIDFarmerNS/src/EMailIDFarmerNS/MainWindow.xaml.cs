@@ -21,7 +21,7 @@ namespace EMailIDFarmerNS
             {
                 this.Title += " (" + ProductResources.TrialVersionMark + ")";
             }
-            this._mainTab.OutloolTabItem = this._outlookView;
+            this._mainTab.OutlookTabItem = this._outlookView;
             this._mainTab.PSTTabItem = this._pstView;
         }
 

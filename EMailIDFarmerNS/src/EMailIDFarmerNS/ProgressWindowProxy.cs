@@ -78,9 +78,9 @@ namespace EMailIDFarmerNS
 			set { _cancelable = value; }
 		}
 
-		public ProgressWindowProxy(MainWindow handleMe)
+		public ProgressWindowProxy(MainWindow progressStatusWindow)
 		{
-			_progressStatusWindow = handleMe;
+			_progressStatusWindow = progressStatusWindow;
 		}
 
 		public void SetCurrentWorkflowStep(long stepIndex)

@@ -205,7 +205,7 @@ namespace MultiColumnTreeNS
 		public void BringIntoView()
 		{
 			// The row's place in the panel counts only the rows above it that are shown.
-			_container._scrollViwer.ScrollToVerticalOffset(TranslatePoint(new Point(0, 0), _container.RootPanel).Y);
+			_container._scrollViewer.ScrollToVerticalOffset(TranslatePoint(new Point(0, 0), _container.RootPanel).Y);
 		}
 
 		private void _header_GotFocus(object sender, RoutedEventArgs e)
@@ -213,7 +213,7 @@ namespace MultiColumnTreeNS
 			_header.Background = new SolidColorBrush(Colors.SkyBlue);
 		}
 
-		private void _eader_MouseDown(object sender, MouseButtonEventArgs e)
+		private void _header_MouseDown(object sender, MouseButtonEventArgs e)
 		{
 			_header.Focus();
 		}

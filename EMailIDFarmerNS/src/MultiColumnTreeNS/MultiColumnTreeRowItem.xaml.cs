@@ -269,11 +269,11 @@ namespace MultiColumnTreeNS
             {
                 if (_container.RecursiveSelection == true)
                 {
-                    foreach (ITreeRowItem btn in ChildRows)
+                    foreach (ITreeRowItem row in ChildRows)
                     {
                         // Each child's own Checked handler repeats this, so the tick spreads down
                         // the whole branch.
-                        btn.IsSelected = (this._checkBox.IsChecked == true);
+                        row.IsSelected = (this._checkBox.IsChecked == true);
                     }
                 }
             }
@@ -283,7 +283,7 @@ namespace MultiColumnTreeNS
         public void BringIntoView()
         {
             // The row's place in the panel counts only the rows above it that are shown.
-            this._container._scrollViwer.ScrollToVerticalOffset(this.TranslatePoint(new Point(0, 0), this._container.RootPanel).Y);
+            this._container._scrollViewer.ScrollToVerticalOffset(this.TranslatePoint(new Point(0, 0), this._container.RootPanel).Y);
         }
         #endregion
         private void _header_GotFocus(object sender, RoutedEventArgs e)
