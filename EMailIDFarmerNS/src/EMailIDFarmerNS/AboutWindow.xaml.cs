@@ -22,11 +22,10 @@ namespace EMailIDFarmerNS
         /// <param name="e">The <see cref="System.Windows.Navigation.RequestNavigateEventArgs"/> instance containing the event data.</param>
         private void Hyperlink_RequestNavigate(object sender, RequestNavigateEventArgs e)
         {
-            string uri = e.Uri.ToString();
             // Process.Start hands the link to the shell, so a web link opens in the default
             // browser and a mailto link in the default mail client. Setting Handled stops WPF from
             // also trying to navigate.
-            Process.Start(new ProcessStartInfo(uri));
+            Process.Start(new ProcessStartInfo(e.Uri.ToString()));
             e.Handled = true;
         }
     }

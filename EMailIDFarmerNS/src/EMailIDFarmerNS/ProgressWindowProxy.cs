@@ -153,8 +153,7 @@ namespace EMailIDFarmerNS
 				_progressStatusWindow._statusBar._overallProgress.IsIndeterminate = false;
 				_progressStatusWindow._statusBar._overallProgress.Value = val;
 				// Truncates toward zero for the title, e.g. 42.9 shows "(42%) E-Mail ID Farmer".
-				var conv = (int)val;
-				_progressStatusWindow.Title = "(" + conv + "%) E-Mail ID Farmer";
+				_progressStatusWindow.Title = "(" + (int)val + "%) E-Mail ID Farmer";
 			}
 		}
 

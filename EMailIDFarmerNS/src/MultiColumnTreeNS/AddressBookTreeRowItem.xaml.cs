@@ -164,7 +164,7 @@ namespace MultiColumnTreeNS
 				{
 					child._checkBox.IsEnabled = true;
 					child._toggleBtn.IsEnabled = true;
-					returnValue = ShowChildren(child) ? true : returnValue;
+					returnValue = ShowChildren(child) || returnValue;
 				}
 			}
 			// Assumes Container is set, otherwise _container is null here.

@@ -107,7 +107,7 @@ namespace MultiColumnTreeNS
             {
                 // A row counts as empty only if every child subtree is empty; one non-empty child
                 // makes headerEmpty false for good.
-                headerEmpty = !this.AddChildToView(citm)?false:headerEmpty;
+                headerEmpty = this.AddChildToView(citm) && headerEmpty;
             }
 
             // Header rows report a count of -1, so they are never empty by themselves here, only

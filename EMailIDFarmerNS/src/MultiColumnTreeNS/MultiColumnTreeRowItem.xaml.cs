@@ -236,7 +236,7 @@ namespace MultiColumnTreeNS
                     item._toggleBtn.IsEnabled = true;
                     // The recursion always runs, so a visible descendant is remembered even after
                     // an earlier one returned false.
-                    isOpenedContent = ShowChildren(item) ? true : isOpenedContent;
+                    isOpenedContent = ShowChildren(item) || isOpenedContent;
                 }
             }
 
@@ -254,7 +254,7 @@ namespace MultiColumnTreeNS
             {
                 parentRow.Visibility = Visibility.Visible;
             }
-            return (parentRow.Visibility == Visibility.Visible ? true : false);
+            return parentRow.Visibility == Visibility.Visible;
         }
         // Show/Hide events.
         private void ToggleBtn_Click(object sender, RoutedEventArgs e)
