@@ -117,7 +117,6 @@ namespace MultiColumnTreeNS
             }
         }
 
-        #region Copied from MultiColumnTreeRowItem
         int _depth;
 
         MultiColumnTree _container;
@@ -285,7 +284,6 @@ namespace MultiColumnTreeNS
             // The row's place in the panel counts only the rows above it that are shown.
             this._container._scrollViewer.ScrollToVerticalOffset(this.TranslatePoint(new Point(0, 0), this._container.RootPanel).Y);
         }
-        #endregion
         private void _header_GotFocus(object sender, RoutedEventArgs e)
         {
             this._header.Background = new SolidColorBrush(Colors.SkyBlue);
